@@ -8,7 +8,6 @@ namespace DRANOVAN.Games.AvatarAquarium
 	using Microsoft.Xna.Framework.GamerServices;
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Input;
-	using Microsoft.Xna.Framework.Storage;
 	using DRANOVAN.XNA.Drawing;
 	using DRANOVAN.XNA;
 

@@ -2,8 +2,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using DRANOVAN.XNA;
 using DRANOVAN.XNA.Drawing.UI;
-using DRANOVAN.XNA.Drawing.UI.Controls;
-using Point = DRANOVAN.XNA.Point;
 using Microsoft.Xna.Framework.Audio;
 using DRANOVAN.XNA.Audio;
 
