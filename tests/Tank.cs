@@ -38,6 +38,13 @@ namespace AvatarAquarium.Tests
             return this;
         }
 
+        /// <summary>Holds the pad state until the condition holds, for at most that many frames.</summary>
+        public bool Until(Func<bool> condition, string pad = "", int frames = 1200)
+        {
+            for (int i = 0; i < frames && !condition(); i++) Hold(pad);
+            return condition();
+        }
+
         /// <summary>The lines printed since the last call.</summary>
         public string[] Printed()
         {
@@ -50,9 +57,14 @@ namespace AvatarAquarium.Tests
         /// <summary>The tank's scene, while the tank is on top.</summary>
         public Scene Scene { get { return ((SceneScreen)Game.ScreenManager.CurrentScreen).Scene; } }
 
-        public Swimmer DropIn()
+        /// <summary>Drops swimmers in, as OnFirstFrame would behind the expiry check, and waits
+        /// until they swim.</summary>
+        public Swimmer[] Swimming(int count)
         {
-            return Game.DropInSwimmer(new Swimmer(AvatarAnimationManager.Load(Game.Content)));
+            Swimmer[] swimmers = Enumerable.Range(0, count)
+                .Select(i => Game.DropInSwimmer(new Swimmer(AvatarAnimationManager.Load(Game.Content)))).ToArray();
+            Assert.True(Until(() => swimmers.All(s => s.CurrentAction is SwimToPointAction)));
+            return swimmers;
         }
 
         public void Dispose()
