@@ -13,14 +13,11 @@ namespace Microsoft.Xna.Framework
     public class GameTime
     {
         public TimeSpan ElapsedGameTime { get; internal set; }
-        public TimeSpan TotalGameTime { get; internal set; }
     }
 
     public class GameComponent
     {
-        public Game Game { get; private set; }
-
-        public GameComponent(Game game) { Game = game; }
+        public GameComponent(Game game) { }
 
         public virtual void Initialize() { }
         public virtual void Update(GameTime gameTime) { }
@@ -75,7 +72,6 @@ namespace Microsoft.Xna.Framework
         void Frame()
         {
             time.ElapsedGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-            time.TotalGameTime += time.ElapsedGameTime;
             Update(time);
             Draw(time);
             GraphicsDevice.Present();

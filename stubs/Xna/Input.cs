@@ -21,7 +21,6 @@ namespace Microsoft.Xna.Framework.Input
 
         public ButtonState A { get { return State(Buttons.A); } }
         public ButtonState B { get { return State(Buttons.B); } }
-        public ButtonState X { get { return State(Buttons.X); } }
         public ButtonState Y { get { return State(Buttons.Y); } }
         public ButtonState Start { get { return State(Buttons.Start); } }
         public ButtonState Back { get { return State(Buttons.Back); } }
@@ -50,7 +49,6 @@ namespace Microsoft.Xna.Framework.Input
             Triggers = triggers;
         }
 
-        public GamePadButtons Buttons { get { return new GamePadButtons(held); } }
         public GamePadTriggers Triggers { get; private set; }
 
         public bool IsButtonDown(Buttons button) { return (held & button) == button; }

@@ -51,14 +51,10 @@ namespace Microsoft.Xna.Framework
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return (N.Vector3)a + (N.Vector3)b; }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return (N.Vector3)a - (N.Vector3)b; }
-        public static Vector3 operator -(Vector3 v) { return -(N.Vector3)v; }
         public static Vector3 operator *(Vector3 v, float s) { return (N.Vector3)v * s; }
-        public static Vector3 operator *(float s, Vector3 v) { return (N.Vector3)v * s; }
 
         public static implicit operator N.Vector3(Vector3 v) { return new N.Vector3(v.X, v.Y, v.Z); }
         public static implicit operator Vector3(N.Vector3 v) { return new Vector3(v.X, v.Y, v.Z); }
-
-        public override string ToString() { return "{X:" + X + " Y:" + Y + " Z:" + Z + "}"; }
     }
 
     public struct Quaternion
