@@ -38,14 +38,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class AvatarDescription
     {
-        public byte[] Description { get; private set; }
-
-        public static AvatarDescription CreateRandom()
-        {
-            byte[] description = new byte[1021];
-            Random.Shared.NextBytes(description);
-            return new AvatarDescription { Description = description };
-        }
+        public static AvatarDescription CreateRandom() { return new AvatarDescription(); }
     }
 
     public class AvatarRenderer
