@@ -482,13 +482,18 @@ namespace DRANOVAN.Games.AvatarAquarium
                         swimmer.InjectAction(new WaitAction(TimeSpan.FromSeconds(rand.RandomDouble(2,7))));
                     }
                     // Also clears a swimmer that was heading for the hook but never reached
-                    // HookedAction.
+                    // HookedAction, and gives it back to _avatars, which it left when picked.
+                    if (_hookedAvatar != null) _avatars.Add(_hookedAvatar);
                     _hookedAvatar = null;
                 }
                 else
                 {
                     // check to see if the _hooked_avatar is still targeting the hook
-                    if (_hookedAvatar != null && !_hookedAvatar.TargetingHook()) _hookedAvatar = null;
+                    if (_hookedAvatar != null && !_hookedAvatar.TargetingHook())
+                    {
+                        _avatars.Add(_hookedAvatar);
+                        _hookedAvatar = null;
+                    }
                     // if it's not above the water, there is no hooked avatar,
                     //  and the catch timer has run out, find a swimmer to go after the hook
                     if (_fishHook.LocalPosition.Y  < upper && _hookedAvatar == null
@@ -574,7 +579,7 @@ namespace DRANOVAN.Games.AvatarAquarium
             if (target is FishHook)
             {
                 // check to see if this is the hookedAvatar
-                if (_hookedAvatar != null)
+                if (_hookedAvatar == swimmer)
                 {
                     _hookedAvatar.ResetActions();
                     // Actions are reset first, so HookedAction runs next instead of queuing behind

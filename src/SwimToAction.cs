@@ -112,14 +112,15 @@ namespace DRANOVAN.Games.AvatarAquarium
 
 		protected override void OnStart(Entity entity)
 		{
+			// The base sets the speed to 1, so it goes first.
+			base.OnStart(entity);
+
 			Avatar av = entity as Avatar;
 			av.AnimationSpeed = 2;
 			if (!av.CurrentAnimations.Contains(AnimationID.Swim))
 			{
 				av.CurrentAnimations.Add(AnimationID.Swim);
 			}
-
-			base.OnStart(entity);
 		}
 
 		public override bool Complete

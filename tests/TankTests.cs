@@ -114,6 +114,27 @@ namespace AvatarAquarium.Tests
         }
 
         [Fact]
+        public void ASwimmerLetOffTheHookBeforeItBitesStillGoesForFood()
+        {
+            // Let off as the hook is reeled up, or as it flails in the drained tank. Till then the
+            // hook waits just under the top, above the water, where the swimmer cannot reach it.
+            foreach (string letOff in new[] { "", "RT=1 LT=0.5" })
+            {
+                using (Tank tank = new Tank(full: true, script: "\nStart\n"))
+                {
+                    Swimmer swimmer = tank.Swimming(1)[0];
+                    tank.Hold("LT=1");
+                    Assert.True(tank.Until(() => swimmer.TargetingHook(), "LT=0.5"));
+                    Assert.Equal(letOff != "", tank.Until(() => swimmer.Flailing, letOff, 240));
+                    Assert.True(tank.Until(() => tank.Game.WaterLevel == 1 && !swimmer.Flailing));
+                    tank.Hold("B");
+                    FoodEntity food = tank.Scene.Children.OfType<FoodEntity>().Single();
+                    Assert.True(tank.Until(() => swimmer.TargetingFood(food)));
+                }
+            }
+        }
+
+        [Fact]
         public void SwimmersSwimUnderWaterAndTheirBubblesVanishAtTheSurface()
         {
             using (Tank tank = new Tank(script: "\nStart\n"))
