@@ -200,13 +200,12 @@ namespace DRANOVAN.Games.AvatarAquarium
 
             int backBufferWidth = GraphicsDevice.PresentationParameters.BackBufferWidth;
            
-            // Used as the sprite height, not its width: 1.25 times the back buffer height, so 720
+            // The sprite height: 1.25 times the back buffer height, so 720
             // gives 900. The extra quarter lets the water sprites rise a quarter screen above the
             // top when the tank is full.
-            int width = (int)(GraphicsDevice.PresentationParameters.BackBufferHeight * 1.25f);
+            int spriteHeight = (int)(GraphicsDevice.PresentationParameters.BackBufferHeight * 1.25f);
 
             int smearHeight = GraphicsDevice.PresentationParameters.BackBufferHeight;
-            int smearWidth = GraphicsDevice.PresentationParameters.BackBufferWidth;
 
             GraphicsDevice.RenderState.AlphaBlendEnable = true;
             GraphicsDevice.RenderState.SourceBlend = Blend.SourceAlpha;
@@ -225,17 +224,17 @@ namespace DRANOVAN.Games.AvatarAquarium
                 // opposite way from the others.
                 float slide = waterSlide[i];
                 if (i == 1) slide = 1 - slide;
-                int sideOffset = (int)(smearWidth * slide);
+                int sideOffset = (int)(backBufferWidth * slide);
 
                 // Worked example with a 720-pixel back buffer: full water (percent 0) puts the top
                 // at -180, so the 900-pixel-tall sprite spans -180 to 720 and covers the screen.
                 // Empty water (percent 1) puts the top at 720, entirely below the screen.
                 int topOffset = (int)(smearHeight * 1.25f * percent - smearHeight * 0.25f);
                 SpriteBatch.Draw(_waterSprites[i],
-                    new Rectangle(sideOffset - backBufferWidth, topOffset, backBufferWidth, width), color);
+                    new Rectangle(sideOffset - backBufferWidth, topOffset, backBufferWidth, spriteHeight), color);
                     
                 SpriteBatch.Draw(_waterSprites[i],
-                    new Rectangle(sideOffset, topOffset, backBufferWidth, width), color);
+                    new Rectangle(sideOffset, topOffset, backBufferWidth, spriteHeight), color);
             }
             SpriteBatch.End();
         }
