@@ -66,9 +66,9 @@ namespace DRANOVAN.Games.AvatarAquarium
 			}
 			Quaternion lookForward = Quaternion.CreateFromAxisAngle(Vector3.UnitY, MathHelper.PiOver2);
 			// The blend factor is not clamped, so speeds above 6 push it beyond 1.
-			Quaternion target2 = Quaternion.Lerp(lookForward, target, yVelR);
+			Quaternion blended = Quaternion.Lerp(lookForward, target, yVelR);
 
-			Angle dif = MathTools.AngleBetween(target2, HookNode.LocalRotation);
+			Angle dif = MathTools.AngleBetween(blended, HookNode.LocalRotation);
 
 			// Turns faster while moving quicker: 90 degrees per second at rest, 270 at speed 6.
 			Angle fastestTurn = Angle.FromDegrees(180) * (yVelR + 0.5f);
@@ -77,7 +77,7 @@ namespace DRANOVAN.Games.AvatarAquarium
 			float ratio = 1;
 			if (rotAmt < dif)
 				ratio = rotAmt/dif;
-			HookNode.LocalRotation = Quaternion.Lerp(HookNode.LocalRotation, target2, ratio);
+			HookNode.LocalRotation = Quaternion.Lerp(HookNode.LocalRotation, blended, ratio);
 
 			base.OnUpdate(gameTime);
 		}
@@ -89,13 +89,13 @@ namespace DRANOVAN.Games.AvatarAquarium
 			Vector3 targetV = swimmer.WorldPosition - Bait.WorldPosition;
 			targetV.Normalize();
 
-			Vector3 closeV = new Vector3(0, 0, -1);
+			Vector3 forward = new Vector3(0, 0, -1);
 			
-			Vector3 axis = Vector3.Cross(closeV, targetV);
+			Vector3 axis = Vector3.Cross(forward, targetV);
 			if (axis.LengthSquared() == 0) axis = new Vector3(0, 1, 0);
 			axis.Normalize();
 
-			float dot = Vector3.Dot(closeV, targetV);
+			float dot = Vector3.Dot(forward, targetV);
 			Angle angle = Angle.ACos(dot);
 			Quaternion rot = Quaternion.CreateFromAxisAngle(axis, angle.Radians);
 			rot.Normalize();

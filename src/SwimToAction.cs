@@ -49,27 +49,26 @@ namespace DRANOVAN.Games.AvatarAquarium
 				return;
 			}
 
-			Vector3 fishHead = TargetPoint;
-			Vector3 targetV = fishHead - entity.WorldPosition;
+			Vector3 targetV = TargetPoint - entity.WorldPosition;
 			targetV.Normalize();
 
 			// Local forward direction of the model.
-			Vector3 closeV = new Vector3(0, 0, -1);
+			Vector3 forward = new Vector3(0, 0, -1);
 
 			// get a matrix that changes a vector from the entity's coordinate space to world space
 			Matrix mat = entity.LocalToWorld;
 
-			Vector3 transformed = Vector3.TransformNormal(closeV, mat);
-			Vector3 axis = Vector3.Cross(closeV, targetV);
+			Vector3 facing = Vector3.TransformNormal(forward, mat);
+			Vector3 axis = Vector3.Cross(forward, targetV);
 			// Fallback axis when the target is exactly ahead or behind and the cross product is
 			// zero.
 			if (axis.LengthSquared() == 0) axis = new Vector3(0, 1, 0);
 			axis.Normalize();
 			// The remaining turn is measured from the current facing, while rot is the absolute
 			// heading toward the target.
-			Angle difference = MathTools.AngleBetween(transformed, targetV);
+			Angle difference = MathTools.AngleBetween(facing, targetV);
 
-			float dot = Vector3.Dot(closeV, targetV);
+			float dot = Vector3.Dot(forward, targetV);
 			Angle angle = Angle.ACos(dot);
 			Quaternion rot = Quaternion.CreateFromAxisAngle(axis, angle.Radians);
 			rot.Normalize();
@@ -82,9 +81,9 @@ namespace DRANOVAN.Games.AvatarAquarium
 			}
 			else
 			{
-				Angle smallestTurn = RotationVelocity * (float)elapsed.TotalSeconds;
-				if (smallestTurn > difference) smallestTurn = difference;
-				float r = (float)(smallestTurn.Radians / difference.Radians);
+				Angle maxTurn = RotationVelocity * (float)elapsed.TotalSeconds;
+				if (maxTurn > difference) maxTurn = difference;
+				float r = maxTurn.Radians / difference.Radians;
 				entity.LocalRotation = Quaternion.Slerp(entity.LocalRotation, rot, r);
 				// While still turning, move at a quarter speed so the path curves instead of
 				// overshooting.
