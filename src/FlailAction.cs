@@ -28,15 +28,15 @@ namespace DRANOVAN.Games.AvatarAquarium
 			// First splash sound comes after a random 0 to 0.5 seconds.
 			nextSFXTime = TimeSpan.FromSeconds(Game1.rand.NextDouble() / 2);
 
-			Angle ll = MathTools.AngleBetween(Left, entity.LocalRotation);
-			Angle lr = MathTools.AngleBetween(Right, entity.LocalRotation);
+			Angle toLeft = MathTools.AngleBetween(Left, entity.LocalRotation);
+			Angle toRight = MathTools.AngleBetween(Right, entity.LocalRotation);
 			// Picks whichever side (left or right) is nearer the current rotation, so the avatar
 			// turns the shorter way.
-			_left = ll < lr;
+			_left = toLeft < toRight;
 			_up = Game1.rand.NextDouble() > 0.5;
 			// Deceleration so speed 3 runs out in roughly 5 to 8 seconds, e.g. 3 / 6 = 0.5 per
 			// second.
-			slowDown = currentSpeed / ((float)5 + (float)Game1.rand.NextDouble() * (float)3);
+			slowDown = currentSpeed / (5 + (float)Game1.rand.NextDouble() * 3);
 
 			Swimmer sw = entity as Swimmer;
 			if(!sw.CurrentAnimations.Contains(AnimationID.Swim))
@@ -59,7 +59,7 @@ namespace DRANOVAN.Games.AvatarAquarium
 
 			Swimmer swimmer = entity as Swimmer;
 
-			currentSpeed -= (float)((double)slowDown*elapsed.TotalSeconds);
+			currentSpeed -= (float)(slowDown*elapsed.TotalSeconds);
 
 			if (nextSpeedTime > TimeSpan.Zero)
 			{
@@ -81,7 +81,7 @@ namespace DRANOVAN.Games.AvatarAquarium
 				if (currentSpeed < 0.25)
 				{
 					// Speed has run out, so rest for 1 to 8 seconds before flailing again.
-					nextSpeedTime = TimeSpan.FromSeconds(1 + (float)Game1.rand.NextDouble() * (float)7);
+					nextSpeedTime = TimeSpan.FromSeconds(1 + (float)Game1.rand.NextDouble() * 7);
 				}
 			}
 
@@ -110,7 +110,7 @@ namespace DRANOVAN.Games.AvatarAquarium
 					DRANOVAN.XNA.Audio.SoundManager.Instance.PlayInstance("Splat");
 					// Faster flailing splashes more often: speed 3 gives a splash every 0.5
 					// seconds, speed 1 every 1.5 seconds.
-					nextSFXTime = TimeSpan.FromSeconds(1.5d /(double)currentSpeed);
+					nextSFXTime = TimeSpan.FromSeconds(1.5 / currentSpeed);
 				}
 			}
 
