@@ -25,7 +25,6 @@ namespace DRANOVAN.Games.AvatarAquarium
         {
             Viewport vp = device.Viewport;
             int w = vp.Width, h = vp.Height;
-            float scale = h / (float)1080;
 
             // Scale by height only, keeping the aspect ratio; e.g. at 720 high a 1920x1080 image
             // becomes 1280x720.
@@ -45,7 +44,7 @@ namespace DRANOVAN.Games.AvatarAquarium
             // disturbed.
             _spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.SaveState);
 
-            _spriteBatch.Draw(Image, new Microsoft.Xna.Framework.Rectangle(wstart, hstart, mw, mh), new Microsoft.Xna.Framework.Rectangle(0, 0, Image.Width, Image.Height), Microsoft.Xna.Framework.Graphics.Color.White);
+            _spriteBatch.Draw(Image, new Rectangle(wstart, hstart, mw, mh), new Rectangle(0, 0, Image.Width, Image.Height), Color.White);
 
             _spriteBatch.End();
 
