@@ -38,7 +38,7 @@ namespace DRANOVAN.Games.AvatarAquarium
 				if (Game1.Instance.WaterLevel >= 0.1) DRANOVAN.XNA.Audio.SoundManager.Instance.PlayInstance("BigSplash");
                 // Swimmers enter head-down with random spin; other entities (food) tumble on two
                 // random axes.
-                entity.LocalRotation = Quaternion.CreateFromAxisAngle(Vector3.Left, (float)Math.PI / 2) * Quaternion.CreateFromAxisAngle(Vector3.Forward, (float)(Game1.rand.NextDouble() * Math.PI * 2));
+                entity.LocalRotation = Quaternion.CreateFromAxisAngle(Vector3.Left, MathHelper.PiOver2) * Quaternion.CreateFromAxisAngle(Vector3.Forward, (float)(Game1.rand.NextDouble() * Math.PI * 2));
 			}
 			else
 			{
