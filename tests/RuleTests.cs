@@ -9,7 +9,7 @@ using Xunit;
 
 namespace AvatarAquarium.Tests
 {
-    /// <summary>Rules of the engine that the jobs rest on.</summary>
+    /// <summary>Rules of the engine that the game rests on.</summary>
     public class RuleTests
     {
         [Fact]
